@@ -1,0 +1,11 @@
+<%@ Page Language="C#" Inherits="Welririx.MetaData.MetaDataWizards.TableWizardIntro" %>
+<html><head><title>Create Business Object Wizard</title></head><body><form id="form1" runat="server">
+<p>Product family: <w:EditBox id="ebProductFamily" runat="server" Binding="Table.ProductFamily.Name" /></p>
+<p>Name: <w:EditBox id="ebName" runat="server" Binding="Table.CommonID" /></p>
+<p>Description: <w:EditBox id="DescriptionBox" runat="server" Binding="Table.Description" /></p>
+<w:NavigationBar id="NavigationBar1" runat="server">
+<w:Button Text="Schema Manager" Rule="OnSchemaManagerClick" />
+<w:Button Text="Create Code Definition" Rule="OnCreateCodeDefinitionClick" />
+<w:Button Text="Next" Rule="OnNextClicked" PredefinedType="Next" />
+</w:NavigationBar>
+</form></body></html>
