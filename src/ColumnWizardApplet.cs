@@ -608,6 +608,15 @@ namespace Welririx.MetaData.MetaDataWizards
 		}
 
 		/// <summary>
+		/// Next data type click: on to the search criteria.
+		/// </summary>
+		/// <returns></returns>
+		public Result OnNextDataTypeClick()
+		{
+			return this.SetViewPage(this.PagePath + "/ColumnSearchCriteria.aspx");
+		}
+
+		/// <summary>
 		/// Previous select foreign key.
 		/// </summary>
 		/// <returns></returns>

@@ -19,7 +19,7 @@ namespace Welririx.Core.Database
 		/// </summary>
 		public static string DatabasePath
 		{
-			get { return AgencyConfig.AppSetting("DatabasePath", "WELRIRIX_DB", "welririx.db"); }
+			get { return AgencyConfig.SitePath(AgencyConfig.AppSetting("DatabasePath", "WELRIRIX_DB", "welririx.db")); }
 		}
 
 		public SqliteConnection Connection

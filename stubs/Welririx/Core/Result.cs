@@ -57,7 +57,7 @@ namespace Welririx.Core
 
 		public override string ToString()
 		{
-			return Exception == null ? Message : Message + " " + Exception.Message;
+			return Exception == null || Exception.Message == Message ? Message : Message + " " + Exception.Message;
 		}
 	}
 }

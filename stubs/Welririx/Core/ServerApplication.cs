@@ -41,9 +41,21 @@ namespace Welririx.Core
 			return Activator.CreateInstance(type, user);
 		}
 
+		/// <summary>
+		/// Stores the access item of a code definition table, on a connection of its own.
+		/// </summary>
 		public static Result AddCodeDefinitionTableAccessItem(string agency, string family, string commonId)
 		{
-			throw new NotImplementedException();
+			DataProvider provider = new DataProvider();
+			try
+			{
+				provider.Execute("INSERT INTO CodeDefinitionAccessItem(Agency, ProductFamily, CommonID) VALUES(@p0, @p1, @p2)", agency, family, commonId);
+			}
+			finally
+			{
+				provider.Connection.Dispose();
+			}
+			return Result.Success;
 		}
 
 		/// <summary>
@@ -118,8 +130,8 @@ namespace Welririx.Core
 		}
 
 		/// <summary>
-		/// Compiles every formula (a method returning it, in a temporary assembly) against the assemblies
-		/// of its family; errorMessage gets the compiler's messages, one a line, when one does not compile.
+		/// Compiles every formula (a method returning it) against the families' assemblies into
+		/// &lt;generated files&gt;/Formulas.dll; errorMessage gets the compiler's messages, one a line, when one fails.
 		/// </summary>
 		public Result RebuildFormulasForAgencyProductFamily(ref string errorMessage)
 		{
@@ -127,16 +139,20 @@ namespace Welririx.Core
 			ArrayList references = new ArrayList();
 			StringBuilder source = new StringBuilder("using System;\n");
 			foreach (DataRow handler in handlers.Rows)
-				if (File.Exists(Path.Combine(path, handler["ProductFamily"] + ".dll")) && !references.Contains(Path.Combine(path, handler["ProductFamily"] + ".dll")))
+			{
+				string assembly = Path.Combine(path, handler["ProductFamily"] + ".dll");
+				if (File.Exists(assembly) && !references.Contains(assembly))
 				{
-					references.Add(Path.Combine(path, handler["ProductFamily"] + ".dll"));
+					references.Add(assembly);
 					source.Append("using " + handler["ProductFamily"] + ";\n");
 				}
+			}
 			source.Append("public static class Formulas\n{\n");
 			foreach (DataRow handler in handlers.Rows)
-				source.Append("\tpublic static object Handler" + handler["EventHandlerKey"] + "() { return (\n#line 1 \"" + handler["Name"] + "\"\n" + handler["Formula"] + "\n#line default\n\t); }\n");
+				source.Append("\tpublic static object Handler" + handler["EventHandlerKey"] + "() { return (\n#line 1 \"" + ((string)handler["Name"]).Replace("\"", "") + "\"\n" + handler["Formula"] + "\n#line default\n\t); }\n");
 			StringCollection messages = new StringCollection();
-			Result result = DBCodeGen.WelririxCompiler.Compile(null, source.Append("}\n").ToString(), null, (string[])references.ToArray(typeof(string)), messages, "The formulas");
+			Directory.CreateDirectory(path);
+			Result result = DBCodeGen.WelririxCompiler.Compile(null, source.Append("}\n").ToString(), Path.Combine(path, "Formulas.dll"), (string[])references.ToArray(typeof(string)), messages, "The formulas");
 			if (result.HasFailed && messages.Count > 0)
 			{
 				string[] lines = new string[messages.Count];

@@ -13,7 +13,15 @@ namespace Welririx.Core.SystemConfig
 	{
 		public string PhysicalGeneratedFilesPath
 		{
-			get { return AppSetting("GeneratedFilesPath", "WELRIRIX_GENERATED", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "welririx-generated")); }
+			get { return SitePath(AppSetting("GeneratedFilesPath", "WELRIRIX_GENERATED", "Generated")); }
+		}
+
+		/// <summary>
+		/// A path from the settings; a relative one is under the site's folder.
+		/// </summary>
+		public static string SitePath(string path)
+		{
+			return System.IO.Path.Combine(System.Web.HttpRuntime.AppDomainAppPath ?? Environment.CurrentDirectory, path);
 		}
 
 		/// <summary>

@@ -175,8 +175,8 @@ namespace DBCodeGen
 		}
 
 		/// <summary>
-		/// Compiles C# files, or the source when it is given, with CodeDom (Mono's compiler) into output
-		/// (a temporary file when null); messages gets every compiler message. Failed on a compiler error.
+		/// Compiles C# files, or the source when it is given, with CodeDom (Mono's compiler) into output;
+		/// messages gets every compiler message. Failed on a compiler error.
 		/// </summary>
 		internal static Result Compile(string[] files, string source, string output, string[] references, StringCollection messages, string what)
 		{

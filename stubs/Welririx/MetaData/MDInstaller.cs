@@ -5,6 +5,7 @@ using System.Data;
 using Mono.Data.Sqlite;
 using Welririx.Core;
 using Welririx.Core.Database;
+using Welririx.Core.Diagnostics;
 
 namespace Welririx.MetaData
 {
@@ -20,7 +21,7 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 			try
 			{
-				startingLogKey = Convert.ToInt32(provider.Scalar("SELECT IFNULL(MAX(\"Key\"), 0) FROM LogInfo"));
+				startingLogKey = DatabaseLog.LastKey(provider);
 			}
 			catch (Exception ex)
 			{
@@ -52,15 +53,18 @@ namespace Welririx.MetaData
 					return result;
 				DataRow table = tables.Rows[0];
 				string commonId = (string)table["CommonID"];
+				// the key column's CommonID, cut as AddRequiredColumns cuts it
 				string keyId = commonId.Length > 30 - "Key".Length ? commonId.Substring(0, 30 - "Key".Length - 1) + "Key" : commonId + "Key";
 				string name = ((string)table["Family"]).Replace('.', '_') + "_" + table["Name"];
 				DataTable columns = provider.Query("SELECT CommonID, Name, IsRequired, SqlType, DefaultValue FROM \"Column\" WHERE TableKey = @p0 ORDER BY ColumnKey", tableKey);
 				ArrayList physicalColumns = new ArrayList(), physical = new ArrayList();
-				using (SqliteDataReader reader = provider.Command("SELECT name FROM pragma_table_info(@p0)", name).ExecuteReader())
+				using (SqliteCommand command = provider.Command("SELECT name FROM pragma_table_info(@p0)", name))
+				using (SqliteDataReader reader = command.ExecuteReader())
 					while (reader.Read())
+					{
 						physicalColumns.Add(reader.GetString(0));
-				foreach (string column in physicalColumns)
-					physical.Add(column.ToUpperInvariant());
+						physical.Add(reader.GetString(0).ToUpperInvariant());
+					}
 
 				ArrayList statements = new ArrayList(), definitions = new ArrayList(), wanted = new ArrayList();
 				foreach (DataRow column in columns.Rows)
@@ -97,7 +101,7 @@ namespace Welririx.MetaData
 						reported = ex.Message.Substring(ex.Message.IndexOf('\n') + 1).Trim(); // the database's text, without the provider's "SQLite error" line
 						allWent = false;
 					}
-					provider.Execute("INSERT INTO LogInfo (ReportedError, SQLStatement, AddedDateTime) VALUES (@p0, @p1, @p2)", reported, statement, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+					DatabaseLog.Write(provider, reported, statement);
 				}
 				if (allWent)
 					provider.Execute("UPDATE \"Table\" SET TableStatus = @p0 WHERE TableKey = @p1", (int)MetaDataTableStatus.Synchronized, tableKey);

@@ -282,7 +282,7 @@ namespace Welririx.UI.Web.Controls
 			foreach (Button button in items)
 			{
 				bool disabled = ((Page)Page).IsButtonDisabled(button.ID);
-				writer.Write("<button type=\"submit\" name=\"__rule\" value=\"{0}\" id=\"{1}\"{2}>{3}</button> ", button.Rule, button.ID, disabled ? " disabled" : "", HttpUtility.HtmlEncode(button.Text ?? button.PredefinedType.ToString()));
+				writer.Write("<button type=\"submit\" name=\"__rule\" value=\"{0}\"{1}{2}>{3}</button> ", button.Rule, button.ID == null ? "" : " id=\"" + button.ID + "\"", disabled ? " disabled" : "", HttpUtility.HtmlEncode(button.Text ?? button.PredefinedType.ToString()));
 			}
 			writer.Write("</div>");
 		}

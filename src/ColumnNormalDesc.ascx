@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<p>A normal column holds a value of one data type: text, a number, a date.</p>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<p><w:Label id="lblDesc" runat="server" /></p>
