@@ -38,7 +38,7 @@ namespace Welririx.Tests
             GeneratedPath = Path.Combine(dir, "generated");
             int port = FreePortPair();
             BaseUrl = $"http://127.0.0.1:{port}/";
-            var psi = new ProcessStartInfo("setsid", Path.Combine(Root, "example", "run"))
+            var psi = new ProcessStartInfo("setsid", $"bash \"{Path.Combine(Root, "example", "run")}\"")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = Root };
             psi.EnvironmentVariables["PORT"] = port.ToString();
             psi.EnvironmentVariables["NO_BUILD"] = "1";
