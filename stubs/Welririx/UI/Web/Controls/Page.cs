@@ -2,6 +2,7 @@
 // rules to it, and renders what the applet has to show.
 using System;
 using System.Collections;
+using System.IO;
 using System.Text;
 using System.Web;
 using System.Web.UI;
@@ -156,17 +157,19 @@ namespace Welririx.UI.Web.Controls
 			return result;
 		}
 
-		protected override void OnPreRender(EventArgs e)
-		{
-			base.OnPreRender(e);
-			if (!redirected && Form != null)
-				Form.Controls.AddAt(0, new LiteralControl(Messages()));
-		}
-
+		/// <summary>
+		/// Renders the page with the applet's messages at the top of its form.
+		/// </summary>
 		protected override void Render(HtmlTextWriter writer)
 		{
-			if (!redirected)
-				base.Render(writer);
+			if (redirected)
+				return;
+			StringWriter page = new StringWriter();
+			base.Render(new HtmlTextWriter(page));
+			string html = page.ToString();
+			int form = html.IndexOf("<form");
+			int top = form == -1 ? 0 : html.IndexOf('>', form) + 1;
+			writer.Write(html.Substring(0, top) + Messages() + html.Substring(top));
 		}
 
 		/// <summary>
