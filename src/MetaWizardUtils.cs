@@ -206,7 +206,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				foreach (IColumnConstraintLink link in constraint.ColumnConstraintLinks)
 				{
 					ITable tbl = link.ReferencedColumn.Table;
-					string sPFName = tbl.CommonID ;
+					string sPFName = tbl.ProductFamily.Name ;
 					// Families already in the list, empty names and tables whose family owner is
 					// "Welririx" are skipped. The check against "Welririx" is case-sensitive. New
 					// names go to the front of the list.

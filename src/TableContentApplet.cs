@@ -677,8 +677,9 @@ namespace Welririx.MetaData.MetaDataWizards
 								if ( oResult.IsSuccess )
 								{
 									int tableKey = (int)this.GetStateValue(TableKey);
-									// The collection is reloaded without Clear, unlike
-									// ReloadColumnsGrid, and the grid is not repopulated here.
+									// The collection is cleared before it is reloaded, as in
+									// ReloadColumnsGrid; the grid shows the same collection.
+									cols.Clear();
 									oResult = cols.LoadAllWithDomains(tableKey);
 								}
 							}

@@ -192,7 +192,7 @@ namespace Welririx.UI.Web.Controls
 			foreach (object row in state.Rows)
 			{
 				string key = Convert.ToString(DataKeyField == null ? null : GridState.Field(row, DataKeyField));
-				writer.Write("<tr data-key=\"{0}\"{1}>", key, key == Convert.ToString(state.SelectedKey) ? " class=\"wrSelected\"" : "");
+				writer.Write("<tr data-key=\"{0}\"{1}>", key, state.SelectedKey != null && key == Convert.ToString(state.SelectedKey) ? " class=\"wrSelected\"" : "");
 				foreach (GridColumn column in columns)
 				{
 					Color color = state.Foreground(key, column.ID);
