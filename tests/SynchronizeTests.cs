@@ -72,6 +72,11 @@ namespace Welririx.Tests
             Assert.Contains("Your business object has been successfully deployed and generated.", c.MessageBoxes);
             Assert.Equal(3L, site.Scalar("SELECT TableStatus FROM \"Table\" WHERE CommonID = 'Owner'"));
             Assert.True(File.Exists(Path.Combine(site.GeneratedPath, "Sy7Away", "Pet.cs")));
+
+            // the child's referenced family is regenerated with it
+            c.Click("OnFinishContentApplet").Click("gTables|select|" + TableKey("Pet")).Click("OnTableContent").Click("OnSynchronizeClick");
+            Assert.Contains("Your business object has been successfully deployed and generated.", c.MessageBoxes);
+            Assert.Empty(c.Errors);
         }
 
         [Fact]
