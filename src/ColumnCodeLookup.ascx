@@ -1,5 +1,5 @@
 <%@ Control Language="C#" Inherits="Welririx.MetaData.MetaDataWizards.ColumnCodeLookup" %>
-<p>Code definition table: <w:EditBox id="ebName" runat="server" Binding="Table.CommonID" /></p>
+<p>Code definition table: <w:EditBox id="ebName" runat="server" /></p>
 <w:Grid id="gCodeTable" runat="server" BusinessObject="Table" DataKeyField="TableKey" SelectRule="OnRowSelected">
 <w:GridColumn ID="gcKey" DataField="TableKey" HeaderText="Key" />
 <w:GridColumn ID="gcProductFam" DataField="ProductFamilyKey" HeaderText="Product Family" />

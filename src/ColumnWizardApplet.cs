@@ -794,9 +794,9 @@ namespace Welririx.MetaData.MetaDataWizards
 		{
 			Result result = Result.Success;
 
-			// If exactly two values come back, the method returns Success without moving to
-			// another page.
-			if (vals.Length > 1)
+			// An action other than PREVIOUS or FINISH returns Success without moving to another
+			// page.
+			if (vals.Length > 0)
 			{
 				// vals[0] is the action. For "FINISH", vals[1] is the code definition table key
 				// and vals[2] is its name, so at least three values are needed.

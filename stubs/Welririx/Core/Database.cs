@@ -91,7 +91,17 @@ namespace Welririx.Core.Database
 			DataTable table = new DataTable();
 			using (SqliteCommand command = Command(sql, values))
 			using (SqliteDataReader reader = command.ExecuteReader())
-				table.Load(reader);
+			{
+				// rows are read as they come: joined rows may repeat a key column
+				for (int i = 0; i < reader.FieldCount; i++)
+					table.Columns.Add(reader.GetName(i), reader.GetFieldType(i));
+				object[] row = new object[reader.FieldCount];
+				while (reader.Read())
+				{
+					reader.GetValues(row);
+					table.Rows.Add(row);
+				}
+			}
 			return table;
 		}
 

@@ -12,6 +12,9 @@ namespace Welririx.Search
 	public abstract class SearchApplet : VisualApplet
 	{
 		private const string SearchView = "SearchView";
+		private const string SearchGrid = "SearchGrid";
+		private const string SearchObject = "SearchObject";
+		private const string SearchCriteria = "SearchCriteria";
 
 		/// <summary>
 		/// Opens the search page holding the view.
@@ -30,9 +33,29 @@ namespace Welririx.Search
 			return InitView(modal, PagePath + "/" + GetType().Name.Replace("Applet", "") + ".ascx");
 		}
 
+		/// <summary>
+		/// Puts the view into the search page, notes its grid, business object and criteria, and
+		/// searches.
+		/// </summary>
 		protected override Result InitialLoad()
 		{
 			Result result = SwapView("uccSearch", (string)GetStateValue(SearchView));
+			Hashtable criteria = new Hashtable();
+			foreach (Control control in PageControls.All(FindControl("uccSearch")))
+			{
+				Grid grid = control as Grid;
+				EditBox criterion = control as EditBox;
+				if (grid != null)
+				{
+					SaveStateValue(SearchGrid, grid.ID);
+					SaveStateValue(SearchObject, grid.BusinessObject);
+				}
+				else if (criterion != null && criterion.Binding != null)
+				{
+					criteria[criterion.ID] = criterion.Binding;
+				}
+			}
+			SaveStateValue(SearchCriteria, criteria);
 			if (result.IsSuccess)
 				result = PerformSearch();
 			return result;
@@ -46,26 +69,25 @@ namespace Welririx.Search
 		/// <summary>
 		/// Fills the view's grid with the rows of its business object that fit the conditions and,
 		/// unless they substitute them, the criteria typed into the bound edit boxes (as prefixes).
+		/// It works from any page: the grid's state and the criteria last in the applet.
 		/// </summary>
 		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute)
 		{
 			Result result = Result.Success;
-			Control view = FindControl("uccSearch");
-			Grid grid = null;
-			foreach (Control control in PageControls.All(view))
+			Hashtable criteria = (Hashtable)GetStateValue(SearchCriteria);
+			GridState state = GetStateValue(SearchGrid) == null ? null : GetControlValue((string)GetStateValue(SearchGrid)) as GridState;
+			if (state != null)
 			{
-				EditBox criterion = control as EditBox;
-				if (control is Grid)
-					grid = (Grid)control;
-				else if (!substitute && criterion != null && criterion.Binding != null && criterion.Text.Trim().Length > 0)
-					wheres.Add(new IDOperativeByCommonID("MetaData", criterion.Binding, ComparisonOperator.Like, criterion.Text.Trim() + "%"));
-			}
-			if (grid != null)
-			{
+				foreach (DictionaryEntry criterion in criteria)
+				{
+					string text = ((string)GetControlValue((string)criterion.Key) ?? "").Trim();
+					if (!substitute && text.Length > 0)
+						wheres.Add(new IDOperativeByCommonID("MetaData", (string)criterion.Value, ComparisonOperator.Like, text + "%"));
+				}
 				ArrayList values = new ArrayList();
-				string sql = "SELECT * FROM \"" + grid.BusinessObject + "\"" + OperativeSql.Where(wheres, values);
-				grid.State.AddData(CurrentUser.GetProvider().Query(sql, values.ToArray()));
-				grid.State.GridCommand.ClearFirst = true;
+				string sql = "SELECT * FROM \"" + GetStateValue(SearchObject) + "\"" + OperativeSql.Where(wheres, values);
+				state.AddData(CurrentUser.GetProvider().Query(sql, values.ToArray()));
+				state.GridCommand.ClearFirst = true;
 			}
 			else
 			{

@@ -79,10 +79,11 @@ namespace Welririx.UI.Web.Controls
 			foreach (TreeNodeWeb node in list)
 			{
 				writer.Write("<li data-node=\"{0}\" class=\"{1}{2}\">", node.Id, node.IconUrl, node.Id == selected ? " wrSelected" : "");
-				if (node.MightHaveChildren && !node.Loaded)
+				bool open = node.Children.Count > 0 && (node.IsInitiallyExpanded || node.Loaded);
+				if (node.MightHaveChildren && !node.Loaded && !open)
 					writer.Write("<button type=\"submit\" name=\"__rule\" value=\"{0}|expand|{1}\">+</button>", ID, node.Id);
 				writer.Write("<button type=\"submit\" name=\"__rule\" value=\"{0}|select|{1}\">{2}</button>", ID, node.Id, HttpUtility.HtmlEncode(node.DisplayText));
-				if (node.Children.Count > 0 && (node.IsInitiallyExpanded || node.Loaded))
+				if (open)
 					RenderNodes(writer, node.Children, selected, node.IsSortedByText);
 				writer.Write("</li>");
 			}
