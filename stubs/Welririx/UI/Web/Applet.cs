@@ -120,6 +120,9 @@ namespace Welririx.UI.Web.Applet
 			applet.InvokeCleanUp();
 			if (applet.Callback != null && applet.Parent != null)
 			{
+				Welririx.UI.Web.Controls.Page page = applet.VContext.Page as Welririx.UI.Web.Controls.Page;
+				if (page != null)
+					page.Bind(applet.Parent);
 				applet.Parent.VContext.Page = applet.VContext.Page;
 				result = applet.Callback(vals);
 			}

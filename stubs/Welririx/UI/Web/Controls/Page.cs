@@ -70,7 +70,10 @@ namespace Welririx.UI.Web.Controls
 			base.OnPreInit(e);
 		}
 
-		private void Bind(VisualApplet applet)
+		/// <summary>
+		/// Gives the page to the applet: its rules and commands work on it.
+		/// </summary>
+		internal void Bind(VisualApplet applet)
 		{
 			BoundApplet = applet;
 			applet.VContext.Page = this;
@@ -98,6 +101,10 @@ namespace Welririx.UI.Web.Controls
 				}
 				else
 				{
+					// a tree's nodes come anew with each first load of its page
+					foreach (Control control in PageControls.All(this))
+						if (control is Tree)
+							BoundApplet.Trees.Remove(control.ID);
 					result = BoundApplet.RunInitialLoad();
 					if (result.IsSuccess)
 						result = BoundApplet.RunToWindowObjects(Form);
