@@ -39,13 +39,11 @@ namespace Welririx.Core.Data
 
 		public IDOperativeByCommonID(string database, string commonId, ComparisonOperator comparison, object value)
 		{
-			Database = database;
 			CommonID = commonId;
 			Comparison = comparison;
 			Value = value;
 		}
 
-		public string Database { get; private set; }
 		public string CommonID { get; private set; }
 		public ComparisonOperator Comparison { get; private set; }
 		public object Value { get; private set; }

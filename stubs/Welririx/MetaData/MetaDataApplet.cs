@@ -75,28 +75,28 @@ namespace Welririx.MetaData
 		/// </summary>
 		public Result OnCreateLinkedTable()
 		{
-			Result result = Result.Success;
-			ITable table = SelectedTable(ref result);
-			if (table != null)
-				result = CallChildApplet(Wizards + "AddTableWizard", null, table.ProductFamily.Owner + "." + table.ProductFamily.Name + "." + table.CommonID);
-			return result;
+			return CallForSelectedTable("AddTableWizard", true);
 		}
 
 		public Result OnTableContent()
 		{
-			Result result = Result.Success;
-			ITable table = SelectedTable(ref result);
-			if (table != null)
-				result = CallChildApplet(Wizards + "TableContentApplet", null, table.Key);
-			return result;
+			return CallForSelectedTable("TableContentApplet", false);
 		}
 
 		public Result OnAddColumn()
 		{
+			return CallForSelectedTable("ColumnWizardApplet", false);
+		}
+
+		/// <summary>
+		/// Starts the wizard for the selected table, given by its moniker or its key.
+		/// </summary>
+		private Result CallForSelectedTable(string wizard, bool byMoniker)
+		{
 			Result result = Result.Success;
 			ITable table = SelectedTable(ref result);
 			if (table != null)
-				result = CallChildApplet(Wizards + "ColumnWizardApplet", null, table.Key);
+				result = CallChildApplet(Wizards + wizard, null, byMoniker ? (object)(table.ProductFamily.Owner + "." + table.ProductFamily.Name + "." + table.CommonID) : table.Key);
 			return result;
 		}
 

@@ -180,13 +180,13 @@ namespace Welririx.UI.Web.Applet
 				result = Invoke(applet, "InitView", new object[0]);
 			if (!result.IsSuccess)
 				throw new InvalidOperationException(result.ToString());
-			context.Response.Redirect(session.Url(context), false);
+			context.Response.Redirect(session.Url(), false);
 		}
 
 		/// <summary>
 		/// The address of the top window.
 		/// </summary>
-		internal string Url(HttpContext context)
+		internal string Url()
 		{
 			AppletWindow window = TopWindow;
 			string path = window == null ? "~/Default.aspx" : window.Path;

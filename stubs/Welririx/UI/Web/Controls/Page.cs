@@ -157,7 +157,7 @@ namespace Welririx.UI.Web.Controls
 
 			if (session.TopWindow != before)
 			{
-				Response.Redirect(session.Url(Context), false);
+				Response.Redirect(session.Url(), false);
 				Context.ApplicationInstance.CompleteRequest();
 				redirected = true;
 			}
