@@ -4,7 +4,6 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Data;
-using Welririx.Core.DataTypes;
 
 namespace Welririx.MetaData
 {
@@ -13,13 +12,9 @@ namespace Welririx.MetaData
 	/// </summary>
 	public class EnumerationGrouping : MetaDataComponent, IEnumerationGrouping
 	{
-		public EnumerationGrouping(IAccessUser user) : base(user)
-		{
-			Clear();
-		}
+		public EnumerationGrouping(IAccessUser user) : base(user) {}
 
 		public int Key { get; set; }
-		public object PrimaryKey { get { return Key; } set { Key = Converter.CastToInt(value); } }
 		public string CommonID { get; private set; }
 
 		/// <summary>
@@ -42,13 +37,6 @@ namespace Welririx.MetaData
 				return Result.NoDataFound;
 			Key = Int(row, "EnumerationGroupingKey");
 			CommonID = Text(row, "CommonID");
-			return Result.Success;
-		}
-
-		public Result Clear()
-		{
-			Key = 0;
-			CommonID = "";
 			return Result.Success;
 		}
 	}

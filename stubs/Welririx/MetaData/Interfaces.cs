@@ -66,7 +66,7 @@ namespace Welririx.MetaData
 		Result Add();
 	}
 
-	public interface IProductFamilyCollection : IEnumerable, IComponent
+	public interface IProductFamilyCollection : IEnumerable
 	{
 		Result SetOrderBy(string property, OrderByDirection direction);
 		Result Load();
@@ -132,7 +132,7 @@ namespace Welririx.MetaData
 		Result LoadAllWithDomains(int tableKey);
 	}
 
-	public interface IConstraint : IComponent
+	public interface IConstraint
 	{
 		ITable Table { get; set; }
 		CardinalityRelation CardinalityChild { get; set; }
@@ -148,10 +148,11 @@ namespace Welririx.MetaData
 		IColumn ReferencedColumn { get; }
 	}
 
-	public interface IEnumerationGrouping : IComponent
+	public interface IEnumerationGrouping
 	{
 		int Key { get; set; }
 		string CommonID { get; }
 		Result Load(DBOperativeCollection wheres);
+		Result LoadByKey();
 	}
 }

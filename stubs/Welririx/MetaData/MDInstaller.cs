@@ -53,8 +53,7 @@ namespace Welririx.MetaData
 					return result;
 				DataRow table = tables.Rows[0];
 				string commonId = (string)table["CommonID"];
-				// the key column's CommonID, cut as AddRequiredColumns cuts it
-				string keyId = commonId.Length > 30 - "Key".Length ? commonId.Substring(0, 30 - "Key".Length - 1) + "Key" : commonId + "Key";
+				string keyId = MetaDataUtils.KeyCommonID(commonId);
 				string name = ((string)table["Family"]).Replace('.', '_') + "_" + table["Name"];
 				DataTable columns = provider.Query("SELECT CommonID, Name, IsRequired, SqlType, DefaultValue FROM \"Column\" WHERE TableKey = @p0 ORDER BY ColumnKey", tableKey);
 				ArrayList physicalColumns = new ArrayList(), physical = new ArrayList();

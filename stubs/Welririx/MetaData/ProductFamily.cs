@@ -86,11 +86,6 @@ namespace Welririx.MetaData
 
 		public ProductFamilyCollection(IAccessUser user) : base(user) {}
 
-		/// <summary>
-		/// The key of the family that LoadByKey loads.
-		/// </summary>
-		public object PrimaryKey { get; set; }
-
 		public Result SetOrderBy(string property, OrderByDirection direction)
 		{
 			orderBy = OrderBy(property, direction);
@@ -118,19 +113,6 @@ namespace Welririx.MetaData
 				list.Add(family);
 			}
 			return rows.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
-		}
-
-		public Result LoadByKey()
-		{
-			DBOperativeCollection wheres = new DBOperativeCollection();
-			wheres.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.ProductFamilyKey", Converter.CastToInt(PrimaryKey)));
-			return Load(null, wheres, null);
-		}
-
-		public Result Clear()
-		{
-			list.Clear();
-			return Result.Success;
 		}
 
 		public IEnumerator GetEnumerator()

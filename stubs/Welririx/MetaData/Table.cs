@@ -123,8 +123,8 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 			if (ProcessCollectionsRecursively)
 			{
-				foreach (IConstraint constraint in constraints)
-					if (result.IsSuccess && Converter.CastToInt(constraint.PrimaryKey) == 0)
+				foreach (Constraint constraint in constraints)
+					if (result.IsSuccess && constraint.Key == 0)
 						result = constraint.Add();
 				foreach (IColumn column in columns)
 				{

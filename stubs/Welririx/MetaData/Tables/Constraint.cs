@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
-using Welririx.Core.DataTypes;
 
 namespace Welririx.MetaData.Tables
 {
@@ -16,11 +15,10 @@ namespace Welririx.MetaData.Tables
 
 		public Constraint(IAccessUser user) : base(user)
 		{
-			Clear();
+			Type = "F";
 		}
 
 		internal int Key { get; set; }
-		public object PrimaryKey { get { return Key; } set { Key = Converter.CastToInt(value); } }
 		public ITable Table { get; set; }
 		internal string Type { get; set; }
 		internal int ReferencedTableKey { get; set; }
@@ -29,23 +27,8 @@ namespace Welririx.MetaData.Tables
 		public DeleteRule DeleteRule { get; set; }
 		public IList ColumnConstraintLinks { get { return links; } }
 
-		/// <summary>
-		/// Loads the constraint, its table and its links.
-		/// </summary>
-		public Result LoadByKey()
-		{
-			DataRow row = Row("SELECT * FROM \"Constraint\" WHERE ConstraintKey = @p0", Key);
-			if (row == null)
-				return Result.NoDataFound;
-			Table table = new Table(user);
-			table.Key = Int(row, "TableKey");
-			Read(table, row);
-			return table.LoadByKey();
-		}
-
 		internal void Read(ITable table, DataRow row)
 		{
-			Clear();
 			Table = table;
 			Key = Int(row, "ConstraintKey");
 			Type = Text(row, "Type");
@@ -67,18 +50,6 @@ namespace Welririx.MetaData.Tables
 			Provider.Execute("INSERT INTO \"Constraint\"(TableKey, Type, ReferencedTableKey, CardinalityChild, IsCardinalityUsedByTheApplication, DeleteRule) VALUES(@p0, @p1, @p2, @p3, @p4, @p5)",
 				Table.Key, Type, ReferencedTableKey, (int)CardinalityChild, IsCardinalityUsedByTheApplication, (int)DeleteRule);
 			Key = Provider.LastKey();
-			return Result.Success;
-		}
-
-		public Result Clear()
-		{
-			Key = ReferencedTableKey = 0;
-			Table = null;
-			Type = "F";
-			CardinalityChild = CardinalityRelation.One;
-			IsCardinalityUsedByTheApplication = false;
-			DeleteRule = DeleteRule.Restrict;
-			links.Clear();
 			return Result.Success;
 		}
 	}
@@ -127,12 +98,13 @@ namespace Welririx.MetaData.Tables
 		internal Result Add(int columnKey)
 		{
 			Result result = Result.Success;
-			if (Converter.CastToInt(Constraint.PrimaryKey) == 0)
-				result = Constraint.Add();
+			Constraint constraint = (Constraint)Constraint;
+			if (constraint.Key == 0)
+				result = constraint.Add();
 			if (result.IsSuccess && key == 0)
 			{
 				user.GetProvider().Execute("INSERT INTO ColumnConstraintLink(ConstraintKey, ColumnKey, ReferencedColumnKey) VALUES(@p0, @p1, @p2)",
-					Constraint.PrimaryKey, columnKey, referencedColumnKey);
+					constraint.Key, columnKey, referencedColumnKey);
 				key = user.GetProvider().LastKey();
 			}
 			return result;
