@@ -748,11 +748,15 @@ namespace Welririx.MetaData.MetaDataWizards
         {
             Result status = Result.Success;
 
-            // Checks run in order: spaces, then a leading digit, then a lookup. An empty name
-            // throws at the index check on the next branch.
+            // Checks run in order: spaces, then an empty name, then a leading digit, then a lookup.
             if ( table.ProductFamily.Name.IndexOf(' ') != -1 )
             {
                 OpenMessageBox("Product family names cannot include spaces.");
+                status = Result.NoDataFound;
+            }
+            else if ( table.ProductFamily.Name.Length == 0 )
+            {
+                OpenMessageBox("Product family names cannot be empty.");
                 status = Result.NoDataFound;
             }
             else if ( char.IsNumber(table.ProductFamily.Name[0]) )
@@ -1043,9 +1047,7 @@ namespace Welririx.MetaData.MetaDataWizards
 
                     if (status.IsSuccess)
                     {
-                        // The result of this update is not checked; status reflects only the
-                        // earlier steps.
-                        table.Update();
+                        status = table.Update();
                     }
                 }
             }

@@ -73,7 +73,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				result = OpenWindow(PagePath + "/ColumnType.aspx", 600, 436);
 			}
 
-			Page.AddCommand(new CmdRenderScript("window.title = 'Column Wizard';"));
+			Page.AddCommand(new CmdRenderScript("document.title = 'Column Wizard';"));
 			return result;
 		}
 
@@ -109,7 +109,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				result = OpenWindow(PagePath + "/ColumnEdit.aspx", 600, 536);
 			}
 
-			Page.AddCommand(new CmdRenderScript("window.title = 'Edit Column';"));
+			Page.AddCommand(new CmdRenderScript("document.title = 'Edit Column';"));
 
 			return result;
 		}
@@ -955,10 +955,9 @@ namespace Welririx.MetaData.MetaDataWizards
 						}
 						else
 						{
-							// After a failed update, the rollback result replaces the update
-							// failure. If the rollback succeeds, the method reports success and
-							// the view stays open.
-							result = CurrentUser.GetProvider().Rollback();
+							// The rollback result is added to the update failure, so the failure
+							// is reported and the view stays open.
+							result += CurrentUser.GetProvider().Rollback();
 						}
 					}
 					catch (Exception ex)
@@ -1943,7 +1942,8 @@ namespace Welririx.MetaData.MetaDataWizards
 									((IColumn)customObjected[0]).IsRequired = col.IsRequired;
 
 									hostTable.ProcessCollectionsRecursively = true;
-									result = hostTable.Update();
+									if (result.IsSuccess)
+										result = hostTable.Update();
 									if (result.IsSuccess)
 									{
 										if (CompList.GetByID(ColumnCompId) != null)
@@ -1992,7 +1992,8 @@ namespace Welririx.MetaData.MetaDataWizards
 									((IColumn)customObjected[0]).IsRequired = col.IsRequired; 
 
 									fkTable.ProcessCollectionsRecursively = true;
-									result = fkTable.Update();
+									if (result.IsSuccess)
+										result = fkTable.Update();
 									if (result.IsSuccess)
 									{
 										if (CompList.GetByID(ColumnCompId) != null)

@@ -97,14 +97,15 @@ namespace Welririx.MetaData.MetaDataWizards
 					else
 					{
 						// The rollback result is added to the update failure so both are reported.
-						// An exception in the try block is turned into an error result without a
-						// rollback.
+						// An exception in the try block is turned into an error result and rolled
+						// back.
 						result += currentUser.GetProvider().Rollback();
 					}
 				}
 				catch (Exception ex)
 				{
 					result = new Result(510040, ResultSeverity.Error, "Error occurred while attempting to change the tables deployment flag.", ex);
+					result += currentUser.GetProvider().Rollback();
 				}
 			}
 			return result;

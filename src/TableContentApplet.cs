@@ -98,7 +98,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				}
 			}
 
-			this.Page.AddCommand(new CmdRenderScript("window.title = 'Table Content Wizard';"));
+			this.Page.AddCommand(new CmdRenderScript("document.title = 'Table Content Wizard';"));
 
 			return oResult;
 
@@ -526,6 +526,7 @@ namespace Welririx.MetaData.MetaDataWizards
 					columnsGridState.DataSource = cols;
 
 				// highlight the mandatory columns
+				cols.CollectionPaged -= new EventHandler<PagerEventArgs>(ChangeGridForeground);
 				cols.CollectionPaged += new EventHandler<PagerEventArgs>(ChangeGridForeground);
 				// It is called directly once because the first page is already loaded and no
 				// paging event will fire for it.

@@ -89,6 +89,7 @@ namespace Welririx.Tests
         [InlineData("WtRShop", "St.ock", "Period characters \".\" are not allowed in business object names.")]
         [InlineData("Wt R", "Stock", "Product family names cannot include spaces.")]
         [InlineData("9Shop", "Stock", "Product family names cannot start with a number.")]
+        [InlineData("", "Stock", "Product family names cannot be empty.")]
         [InlineData("MetaData", "Stock", "The product family you have chosen is already being used as an IPS system product family.")]
         public void NextRefusesWithItsMessage(string family, string name, string message)
         {
