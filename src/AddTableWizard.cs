@@ -778,7 +778,7 @@ namespace Welririx.MetaData.MetaDataWizards
                     // Determine if IpsAgency.ProdFamily OR just ProdFamily entered.
                     // Determine if we have  a "." entered to denote
                     // create process not just unknown prod family error.
-                    string prodFam = table.ProductFamily.Name as string;
+                    string prodFam = table.ProductFamily.Name;
                     // A dotted name such as "Agency.Family" is taken as a request to create Family
                     // under an existing family named Agency; LastIndexOf splits "A.B.C" into "A.B"
                     // and "C".
@@ -866,7 +866,7 @@ namespace Welririx.MetaData.MetaDataWizards
                         SubProcessBox InstBox = FindControl("spbInstructions") as SubProcessBox;
                         if (InstBox != null)
                         {
-                            ((Control)InstBox).Parent.Controls.Remove((Control)InstBox);
+                            InstBox.Parent.Controls.Remove(InstBox);
 
                             NavigationBar NavBar = FindControl("NavigationBar1") as NavigationBar;
                             if (NavBar != null)

@@ -238,7 +238,7 @@ namespace Welririx.MetaData.MetaDataWizards
 					{
 						ITable hosTable = (ITable) ServerApplication.NewComponent(TableMoniker, null, CurrentUser);
 						hosTable.Key = Converter.CastToInt(GetStateValue(TableKey));
-						result = ((IComponent)hosTable).LoadByKey();
+						result = hosTable.LoadByKey();
 
 						if (result.IsSuccess)
 						{
@@ -1467,7 +1467,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				// selected explicitly.
 				if (col.SqlType != SqlDatabaseType.VarChar)
 				{
-					box.DefaultValue = ((SqlDatabaseType)col.SqlType).ToString();
+					box.DefaultValue = col.SqlType.ToString();
 				}
 				result = SwapInfoForType("", col.SqlType);
 			}
@@ -1764,7 +1764,7 @@ namespace Welririx.MetaData.MetaDataWizards
 								ITable fkTable = (ITable)(ServerApplication.NewComponent(TableMoniker, null, CurrentUser));
 								fkTable.Key = tableKey;
 
-								result = ((IComponent)fkTable).LoadByKey();
+								result = fkTable.LoadByKey();
 
 								if (result.IsSuccess)
 								{
@@ -1812,7 +1812,7 @@ namespace Welririx.MetaData.MetaDataWizards
 								ITable cdefTable = (ITable)(ServerApplication.NewComponent(TableMoniker, null, CurrentUser));
 								cdefTable.Key = tableKey;
 
-								result = ((IComponent)cdefTable).LoadByKey();
+								result = cdefTable.LoadByKey();
 
 								if (result.IsSuccess)
 								{
@@ -1891,7 +1891,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				ITable fkTable = (ITable)(ServerApplication.NewComponent(TableMoniker, null, CurrentUser));
 				fkTable.Key = oTableKey;
 
-				result = ((IComponent)fkTable).LoadByKey();
+				result = fkTable.LoadByKey();
 
 				if (result.IsSuccess)
 				{
@@ -1917,8 +1917,8 @@ namespace Welririx.MetaData.MetaDataWizards
 							if (((GetStateValue(Cardinality)).ToString()).ToUpper() == "ONE")
 							{								
 								//Forming a many-to-one relationship by adding a reference to the target table to the host table
-								productFamilyName = (string)fkTable.ProductFamily.Name;
-								tableName = (string)fkTable.CommonID;
+								productFamilyName = fkTable.ProductFamily.Name;
+								tableName = fkTable.CommonID;
 								// Cardinality "ONE" puts the new reference column on the host
 								// table, pointing at the selected table's key; the constraint is
 								// then bound to the host table, and every added column link is
@@ -1960,8 +1960,8 @@ namespace Welririx.MetaData.MetaDataWizards
 							else if (((GetStateValue(Cardinality)).ToString()).ToUpper() == "MANY")
 							{								
 								//Forming a one-to-many relationship by adding a reference from the target table to the host table
-								productFamilyName = (string)hostTable.ProductFamily.Name;
-								tableName = (string)hostTable.CommonID;
+								productFamilyName = hostTable.ProductFamily.Name;
+								tableName = hostTable.CommonID;
 								// Cardinality "MANY" reverses the direction: the reference column
 								// is added to the selected table and points back at the host
 								// table. So after this branch the component stored under
@@ -2047,7 +2047,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				ITable cdefTable = (ITable)(ServerApplication.NewComponent(TableMoniker, null, CurrentUser));
 				cdefTable.Key = codeDefKey;
 
-				result = ((IComponent)cdefTable).LoadByKey();
+				result = cdefTable.LoadByKey();
 
 				if (result.IsSuccess)
 				{
@@ -2057,8 +2057,8 @@ namespace Welririx.MetaData.MetaDataWizards
 					{
 						try
 						{
-							string productFamilyName = (string)cdefTable.ProductFamily.Name;
-							string tableName = (string)cdefTable.CommonID;
+							string productFamilyName = cdefTable.ProductFamily.Name;
+							string tableName = cdefTable.CommonID;
 							ArrayList customObjected = null;
 							IConstraint constraint = null;
 							ArrayList addedCols = null;
@@ -2217,7 +2217,7 @@ namespace Welririx.MetaData.MetaDataWizards
 			if (result.IsSuccess)
 			{
 				//Now call ToWindow objects to render
-				result = this.ToWindowObjects((System.Web.UI.Control)((Welririx.UI.Web.Controls.Page)this.VContext.Page).Form);
+				result = this.ToWindowObjects(this.VContext.Page.Form);
 			}
 			return result;
 		}

@@ -339,7 +339,7 @@ namespace Welririx.MetaData.MetaDataWizards
 							{
 								if (sPF != null)
 								{
-									sMsg += sPF.ToString() + "\n";
+									sMsg += sPF + "\n";
 								}
 							}
 						}
