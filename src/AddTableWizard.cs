@@ -277,8 +277,7 @@ namespace Welririx.MetaData.MetaDataWizards
                         // so neither branch shows a message and the failure is returned as is.
                         if (status.IsSuccess && !keyConflicts)
                         {
-                            bool isOracleReservedWord = false;
-                            isOracleReservedWord = MetaDataApplet.IsReservedWord(table.CommonID);
+                            bool isOracleReservedWord = MetaDataApplet.IsReservedWord(table.CommonID);
 
                             if ( !isOracleReservedWord )
                             {
@@ -475,8 +474,7 @@ namespace Welririx.MetaData.MetaDataWizards
         {
             Result status = Result.Success;
 
-            string c = "";
-            c = (string)GetControlValue("rbaCardinality");
+            string c = (string)GetControlValue("rbaCardinality");
             if (c != null)
             {
                 this.SaveStateValue(Cardinality, c);
@@ -488,9 +486,9 @@ namespace Welririx.MetaData.MetaDataWizards
             {
                 // For any choice other than "Many" the link is reset to the table saved at
                 // InitView, which also replaces a table chosen with the selector.
-                this.SaveStateValue(LinkedMon, (OriOwner + "." + OriProdFamily + "." + OriTableName));
-                status = SetControlValue("ebProdData", (OriProdFamily));
-                status += SetControlValue("ebName", (OriTableName));
+                this.SaveStateValue(LinkedMon, OriOwner + "." + OriProdFamily + "." + OriTableName);
+                status = SetControlValue("ebProdData", OriProdFamily);
+                status += SetControlValue("ebName", OriTableName);
             }
             
             return status;
@@ -784,10 +782,8 @@ namespace Welririx.MetaData.MetaDataWizards
                     // and "C".
                     if ( prodFam.IndexOf('.') != -1 )
                     {
-                        string agencyName = "";
-                        string fn = "";
-                        agencyName = prodFam.Substring(0,prodFam.LastIndexOf('.'));
-                        fn = prodFam.Substring(prodFam.LastIndexOf('.')+1);
+                        string agencyName = prodFam.Substring(0,prodFam.LastIndexOf('.'));
+                        string fn = prodFam.Substring(prodFam.LastIndexOf('.')+1);
 
                         IProductFamily prodfam = 
                             (IProductFamily) NewComponent ( "Welririx.MetaData.ProductFamily", CurrentUser.UserInfo);
@@ -819,7 +815,7 @@ namespace Welririx.MetaData.MetaDataWizards
                     }
                     else
                     {
-                        OpenModalWindow(PagePath + "/TableProdFamilyPrompt.aspx?pname=" + prodFam, 436, 436, "New Product Family");;
+                        OpenModalWindow(PagePath + "/TableProdFamilyPrompt.aspx?pname=" + prodFam, 436, 436, "New Product Family");
 
                         status = Result.NoDataFound;
                     }

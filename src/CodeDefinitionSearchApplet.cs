@@ -87,7 +87,7 @@ namespace Welririx.MetaData.MetaDataWizards
 
 		public Result OnRowSelected()
 		{
-			Welririx.UI.Web.Controls.GridState gridState = (Welririx.UI.Web.Controls.GridState) GetControlValueContaining( "gCodeTable" );
+			GridState gridState = (GridState) GetControlValueContaining( "gCodeTable" );
 			// With no selected row the name box keeps its earlier value.
 			if ( gridState.SelectedRows.Count > 0 )
 			{
@@ -100,7 +100,7 @@ namespace Welririx.MetaData.MetaDataWizards
 		private Result GetCodeDefinitionKey( out int key )
 		{
 			key = -1;
-			Welririx.Core.Result result = Result.Success;
+			Result result = Result.Success;
 			
 			GridState gridState = GetControlValueContaining( "gCodeTable" ) as GridState;
 			

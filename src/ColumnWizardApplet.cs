@@ -429,7 +429,6 @@ namespace Welririx.MetaData.MetaDataWizards
 		{
 			bool isSynced = false;
 			ITable hostTable = CompList.GetByID(TableCompId) as ITable;
-			Result result = Result.Success ;
 			if (hostTable != null && hostTable.TableStatus == MetaDataTableStatus.Synchronized)
 				isSynced = true;
 
@@ -479,9 +478,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				// AddOrUpdateColumn also strips spaces as a second safeguard.
 				if (col.CommonID.IndexOf(" ") == -1)
 				{
-					bool isReserved = false;
-
-					isReserved = MetaDataApplet.IsReservedWord(col.CommonID);
+					bool isReserved = MetaDataApplet.IsReservedWord(col.CommonID);
 					
 					if (!isReserved)
 					{
@@ -548,8 +545,7 @@ namespace Welririx.MetaData.MetaDataWizards
 		public Result OnPreviousCardinalityClick()
 		{
 			//Get whatever value is in the card controll and save it to state.
-			string card = "";
-			card = (string)GetControlValue("rbaCardinality");
+			string card = (string)GetControlValue("rbaCardinality");
 
 			if (card != null)
 			{
@@ -566,8 +562,7 @@ namespace Welririx.MetaData.MetaDataWizards
 		public Result OnNextCardinalityClick()
 		{
 			Result result = Result.Success;
-			string card = "";
-			card = (string)GetControlValue("rbaCardinality");
+			string card = (string)GetControlValue("rbaCardinality");
 
 			if (card != null)
 			{
@@ -760,7 +755,7 @@ namespace Welririx.MetaData.MetaDataWizards
 						// One-to-many links must stay inside one product family. Cross-family
 						// links are allowed only for "ONE". The family of the selected table is
 						// read before fkTable is cleared and reused to load the host table.
-						if ((GetStateValue(Cardinality)).ToString().ToUpper() == "MANY" && sameFamily == false)
+						if (GetStateValue(Cardinality).ToString().ToUpper() == "MANY" && sameFamily == false)
 						{
 							base.OpenMessageBox("One-To-Many foreign key relationship across product families is not allowed.");
 						}
@@ -1324,11 +1319,9 @@ namespace Welririx.MetaData.MetaDataWizards
 		/// <returns>the primary key contained within the node id</returns>
 		protected int ExtractPrimaryKey(string nodeID)
 		{
-			int primaryKey = -1;
-
             // This takes everything after the first underscore. If there is no underscore, IndexOf
             // returns -1 and the whole id is parsed, so a non-numeric id throws.
-            primaryKey = int.Parse(nodeID.Remove(0,nodeID.IndexOf('_') + 1));
+            int primaryKey = int.Parse(nodeID.Remove(0,nodeID.IndexOf('_') + 1));
 
 			return primaryKey ; 
 		}
@@ -1342,11 +1335,9 @@ namespace Welririx.MetaData.MetaDataWizards
 		/// <returns>the node prefix contained within the node id</returns>
 		protected string ExtractPrefix(string nodeID)
 		{
-			string preFix = "";
-
 			// The returned prefix includes the underscore. For example, "Family_17" gives
 			// "Family_".
-			preFix = nodeID.Substring(0, nodeID.IndexOf('_') + 1);
+			string preFix = nodeID.Substring(0, nodeID.IndexOf('_') + 1);
 
 			return preFix ; 
 		}
@@ -1686,8 +1677,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				// common id. For example, "Order Total" becomes CommonID "OrderTotal" and Name
 				// "ORDERTOTAL".
 				col.CommonID = col.CommonID.Replace(" ", "");
-				string n = col.CommonID;
-				col.Name = n.ToUpper();
+				col.Name = col.CommonID.ToUpper();
 
 				ITable table = CompList.GetByID(TableCompId) as ITable;
 
@@ -1775,7 +1765,7 @@ namespace Welririx.MetaData.MetaDataWizards
 									//only allow for hack rules in the applet for one-many relationships
 									//this is done by setting the edit rule to 'onopencollection' 
 									//---------------------------------------------------
-									if (((GetStateValue(Cardinality)).ToString()).ToUpper() == "MANY")
+									if (GetStateValue(Cardinality).ToString().ToUpper() == "MANY")
 									{
 										box.OnEditRuleId = "OnOpenCollectionTable";
 										text = string.Format(text, col.Name, col.CommonID, col.Table.ProductFamily.Name, col.Table.CommonID);
@@ -1914,7 +1904,7 @@ namespace Welririx.MetaData.MetaDataWizards
 
 							// If 1-Many we add the reference to the new table which refers to the key on the host table
 							// If 1-1 or Many-1 we add the reference to the host table, which refers to the key on the new table
-							if (((GetStateValue(Cardinality)).ToString()).ToUpper() == "ONE")
+							if (GetStateValue(Cardinality).ToString().ToUpper() == "ONE")
 							{								
 								//Forming a many-to-one relationship by adding a reference to the target table to the host table
 								productFamilyName = fkTable.ProductFamily.Name;
@@ -1957,7 +1947,7 @@ namespace Welririx.MetaData.MetaDataWizards
 									
 								}
 							}
-							else if (((GetStateValue(Cardinality)).ToString()).ToUpper() == "MANY")
+							else if (GetStateValue(Cardinality).ToString().ToUpper() == "MANY")
 							{								
 								//Forming a one-to-many relationship by adding a reference from the target table to the host table
 								productFamilyName = hostTable.ProductFamily.Name;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using DBCodeGen;
 using Welririx.MetaData;
@@ -288,9 +287,8 @@ namespace Welririx.MetaData.MetaDataWizards
 			ref ArrayList aAllAgencyPFs)
 		{
 			Result hr = Result.Success;
-			DBCodeGen.DBCodeGen dbCodeGen = null;
 			DBCodeGen.CodingType codeType = CodingType.BusinessObjectsAndSpec;
-			dbCodeGen = new DBCodeGen.DBCodeGen();
+			DBCodeGen.DBCodeGen dbCodeGen = new DBCodeGen.DBCodeGen();
 			hr = dbCodeGen.Init(currentUser.GetProvider(), codeType);
 			if (hr.IsSuccess)
 			{
@@ -314,7 +312,7 @@ namespace Welririx.MetaData.MetaDataWizards
 				result+=GetAllPossibleRelatedAgencyProductFamilies(currentUser, bGenCodeFiles, sProdFamilyName, ref oAllPossiblePFs);
 			}
 			
-			if ((oAllPossiblePFs != null))
+			if (oAllPossiblePFs != null)
 			{
 				if (oAllPossiblePFs.Count>0)
 				{

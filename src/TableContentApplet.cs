@@ -67,7 +67,7 @@ namespace Welririx.MetaData.MetaDataWizards
 			oResult = LoadStoreTableAndColumns(tableKey);
 
 			if ( oResult.IsSuccess )
-				oResult = SetViewPage(PagePath + "/" + "TableContent.aspx");
+				oResult = SetViewPage(PagePath + "/TableContent.aspx");
 
 			return oResult;
 		}
@@ -507,7 +507,7 @@ namespace Welririx.MetaData.MetaDataWizards
 					columnsGridState = this.GetControlValue("gColumns") as GridState;
 					if ( columnsGridState == null )
 					{
-						oResult = new Result(510032, Welririx.Core.ResultSeverity.Error, "Unable to find the grid state while attempting to populate the columns.");
+						oResult = new Result(510032, ResultSeverity.Error, "Unable to find the grid state while attempting to populate the columns.");
 					}
 					else
 					{
@@ -551,7 +551,7 @@ namespace Welririx.MetaData.MetaDataWizards
 					columnsGridState = this.GetControlValue("gColumns") as GridState;
 					if ( columnsGridState == null )
 					{
-						oResult = new Result(510032, Welririx.Core.ResultSeverity.Error, "Unable to find the grid state while attempting to populate the columns.");
+						oResult = new Result(510032, ResultSeverity.Error, "Unable to find the grid state while attempting to populate the columns.");
 					}
 				}
 				else
