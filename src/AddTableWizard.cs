@@ -220,26 +220,26 @@ namespace Welririx.MetaData.MetaDataWizards
                 primaryKeyCommonId = table.CommonID + "Key";
             }
 
-            // Create a copy of the origional table
-            ITable origionalTable = (ITable) ServerApplication.NewComponent(AddTableWizard.TableMoniker, null, this.CurrentUser);
+            // Create a copy of the original table
+            ITable originalTable = (ITable) ServerApplication.NewComponent(AddTableWizard.TableMoniker, null, this.CurrentUser);
             // The name pieces come from the linked table's moniker saved by InitView or
             // OnRadioCardinalityChanged; they are null when no table was linked, and the load
             // below then decides the outcome.
-            origionalTable.CommonID = this.OriTableName;
-            origionalTable.ProductFamily.Name = this.OriProdFamily;
-            origionalTable.ProductFamily.Owner = this.OriOwner;
+            originalTable.CommonID = this.OriTableName;
+            originalTable.ProductFamily.Name = this.OriProdFamily;
+            originalTable.ProductFamily.Owner = this.OriOwner;
 
-            // Load the origional table
-            status = origionalTable.ProductFamily.LoadByID();
+            // Load the original table
+            status = originalTable.ProductFamily.LoadByID();
             // A missing family or table is not an error here: keyConflicts stays false and the
             // NoDataFound status is returned to the caller.
             if (status.IsSuccess && !status.IsNoDataFound)
             {
-                status = origionalTable.LoadByID();
+                status = originalTable.LoadByID();
                 if (status.IsSuccess && !status.IsNoDataFound)
                 {
-                    // Find the primary key column of the origional table
-                    foreach (IColumn col in origionalTable.Columns)
+                    // Find the primary key column of the original table
+                    foreach (IColumn col in originalTable.Columns)
                     {
                         // The comparison ignores case, so "ORDERKEY" and "OrderKey" count as the
                         // same column.

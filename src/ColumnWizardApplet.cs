@@ -121,7 +121,7 @@ namespace Welririx.MetaData.MetaDataWizards
 
 		/// <summary>
 		/// Initialize the component list with the table and column tables.  If the page being navigated to 
-		/// is the wr001 page, check for an existing value pair within the state and set the 
+		/// is the CardinalityColumn page, check for an existing value pair within the state and set the 
 		/// radio buttons to the correct value.
 		/// </summary>
 		/// <returns></returns>
@@ -236,14 +236,14 @@ namespace Welririx.MetaData.MetaDataWizards
 					}
 					else
 					{
-						ITable hosTable = (ITable) ServerApplication.NewComponent(TableMoniker, null, CurrentUser);
-						hosTable.Key = Converter.CastToInt(GetStateValue(TableKey));
-						result = hosTable.LoadByKey();
+						ITable hostTable = (ITable) ServerApplication.NewComponent(TableMoniker, null, CurrentUser);
+						hostTable.Key = Converter.CastToInt(GetStateValue(TableKey));
+						result = hostTable.LoadByKey();
 
 						if (result.IsSuccess)
 						{
 							result  = this.Page.AddCommand(new CmdAddRootTreeNode(TableTreeID, ConstructProductFamiliesRootNode(ProductFamiliesRootNodeText_Agency)));
-							result  += this.PopulateProductFamiliesRootNode(ProductFamiliesRootNodeText_Agency, hosTable.ProductFamily.ProductFamilyKey);
+							result  += this.PopulateProductFamiliesRootNode(ProductFamiliesRootNodeText_Agency, hostTable.ProductFamily.ProductFamilyKey);
 						}
 					}
 				}
@@ -1068,7 +1068,7 @@ namespace Welririx.MetaData.MetaDataWizards
 			IProductFamilyCollection productFamilyCollection = (IProductFamilyCollection)(ServerApplication.NewComponent("Welririx.MetaData.ProductFamilyCollection", null, this.CurrentUser));    
 
 			DBOperativeCollection dboCollection = new DBOperativeCollection(); 
-			DBOperativeCollection dboCollection2 = new DBOperativeCollection(); 
+			DBOperativeCollection orderByCollection = new DBOperativeCollection(); 
 
 			// The Enhancement root lists families whose Owner is not "Welririx". Any other root
 			// text gets the families whose Owner is "Welririx".
@@ -1088,9 +1088,9 @@ namespace Welririx.MetaData.MetaDataWizards
 				dboCollection.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.ProductFamilyKey", ComparisonOperator.IsEqual, productFamilyKey));
 			}
 
-			dboCollection2.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.Name", OrderByDirection.Ascending));
+			orderByCollection.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.Name", OrderByDirection.Ascending));
 
-			result += productFamilyCollection.Load( null, dboCollection, dboCollection2 );
+			result += productFamilyCollection.Load( null, dboCollection, orderByCollection );
 
 			if (ProductFamiliesRootNodeText == ProductFamiliesRootNodeText_Agency)
 			{			
@@ -1869,7 +1869,7 @@ namespace Welririx.MetaData.MetaDataWizards
 		/// Add a foreign key link column.
 		/// </summary>
 		/// <returns></returns>
-		private Result AddForeignKeyLinkColumn(int oTableKey)
+		private Result AddForeignKeyLinkColumn(int fkTableKey)
 		{
 			
 			Result result = Result.Success;
@@ -1879,7 +1879,7 @@ namespace Welririx.MetaData.MetaDataWizards
 			if (col != null)
 			{
 				ITable fkTable = (ITable)(ServerApplication.NewComponent(TableMoniker, null, CurrentUser));
-				fkTable.Key = oTableKey;
+				fkTable.Key = fkTableKey;
 
 				result = fkTable.LoadByKey();
 
@@ -1898,9 +1898,9 @@ namespace Welririx.MetaData.MetaDataWizards
 							
 							string productFamilyName = "";
 							string tableName = "";
-							ArrayList customObjected = null;
+							ArrayList addedColumns = null;
 							IConstraint constraint = null;
-							ArrayList addedCols = null;
+							ArrayList addedLinks = null;
 
 							// If 1-Many we add the reference to the new table which refers to the key on the host table
 							// If 1-1 or Many-1 we add the reference to the host table, which refers to the key on the new table
@@ -1913,7 +1913,7 @@ namespace Welririx.MetaData.MetaDataWizards
 								// table, pointing at the selected table's key; the constraint is
 								// then bound to the host table, and every added column link is
 								// pointed at it before the host table update.
-								result = hostTable.AddFullForeignKeyReference( productFamilyName, tableName, ref customObjected, ref constraint, ref addedCols, col.CommonID );
+								result = hostTable.AddFullForeignKeyReference( productFamilyName, tableName, ref addedColumns, ref constraint, ref addedLinks, col.CommonID );
 
 								if (result.IsSuccess)
 								{
@@ -1921,15 +1921,15 @@ namespace Welririx.MetaData.MetaDataWizards
 									result = constraint.Add();
 									if (result.IsSuccess)
 									{
-										foreach(IColumnConstraintLink colConLink in addedCols)
+										foreach(IColumnConstraintLink colConLink in addedLinks)
 										{
 											colConLink.Constraint = constraint ;
 										}
 									}
 
 									if (col.Description.Trim().Length > 0)
-										((IColumn)customObjected[0]).Description = col.Description;
-									((IColumn)customObjected[0]).IsRequired = col.IsRequired;
+										((IColumn)addedColumns[0]).Description = col.Description;
+									((IColumn)addedColumns[0]).IsRequired = col.IsRequired;
 
 									hostTable.ProcessCollectionsRecursively = true;
 									if (result.IsSuccess)
@@ -1942,7 +1942,7 @@ namespace Welririx.MetaData.MetaDataWizards
 										// The wizard's column component is replaced with the
 										// column that was actually created, so the summary page
 										// shows the generated column and not the wizard's draft.
-										AddComponent((IComponent)customObjected[0], ColumnCompId);
+										AddComponent((IComponent)addedColumns[0], ColumnCompId);
 									}
 									
 								}
@@ -1956,7 +1956,7 @@ namespace Welririx.MetaData.MetaDataWizards
 								// is added to the selected table and points back at the host
 								// table. So after this branch the component stored under
 								// ColumnCompId belongs to the selected table, not the host table.
-								result = fkTable.AddFullForeignKeyReference( productFamilyName, tableName, ref customObjected, ref constraint, ref addedCols, col.CommonID);
+								result = fkTable.AddFullForeignKeyReference( productFamilyName, tableName, ref addedColumns, ref constraint, ref addedLinks, col.CommonID);
 							
 								if (result.IsSuccess)
 								{
@@ -1971,15 +1971,15 @@ namespace Welririx.MetaData.MetaDataWizards
 									result = constraint.Add();
 									if (result.IsSuccess)
 									{
-										foreach(IColumnConstraintLink colConLink in addedCols)
+										foreach(IColumnConstraintLink colConLink in addedLinks)
 										{
 											colConLink.Constraint = constraint ;
 										}
 									}
 									
 									if (col.Description.Trim().Length > 0)
-										((IColumn)customObjected[0]).Description = col.Description;
-									((IColumn)customObjected[0]).IsRequired = col.IsRequired; 
+										((IColumn)addedColumns[0]).Description = col.Description;
+									((IColumn)addedColumns[0]).IsRequired = col.IsRequired; 
 
 									fkTable.ProcessCollectionsRecursively = true;
 									if (result.IsSuccess)
@@ -1989,7 +1989,7 @@ namespace Welririx.MetaData.MetaDataWizards
 										if (CompList.GetByID(ColumnCompId) != null)
 											CompList.RemoveByID(ColumnCompId);
 
-										AddComponent((IComponent)customObjected[0], ColumnCompId);
+										AddComponent((IComponent)addedColumns[0], ColumnCompId);
 									}
 								}
 							}
@@ -2049,13 +2049,13 @@ namespace Welririx.MetaData.MetaDataWizards
 						{
 							string productFamilyName = cdefTable.ProductFamily.Name;
 							string tableName = cdefTable.CommonID;
-							ArrayList customObjected = null;
+							ArrayList addedColumns = null;
 							IConstraint constraint = null;
-							ArrayList addedCols = null;
+							ArrayList addedLinks = null;
 
 							ITable hostTable = (ITable)CompList.GetByID(TableCompId);	
 
-							result = hostTable.AddFullForeignKeyReference(productFamilyName, tableName, ref customObjected, ref constraint, ref addedCols, col.CommonID );
+							result = hostTable.AddFullForeignKeyReference(productFamilyName, tableName, ref addedColumns, ref constraint, ref addedLinks, col.CommonID );
 							
 							if (result.IsSuccess)
 							{
@@ -2063,13 +2063,13 @@ namespace Welririx.MetaData.MetaDataWizards
 								result = constraint.Add();
 								if (result.IsSuccess)
 								{
-									foreach (IColumnConstraintLink colCons in addedCols)
+									foreach (IColumnConstraintLink colCons in addedLinks)
 									{
 										colCons.Constraint = constraint ;
 									}
 									if (col.Description.Trim().Length > 0)
-										((IColumn)customObjected[0]).Description = col.Description;
-									((IColumn)customObjected[0]).IsRequired = col.IsRequired; 
+										((IColumn)addedColumns[0]).Description = col.Description;
+									((IColumn)addedColumns[0]).IsRequired = col.IsRequired; 
 
 									hostTable.ProcessCollectionsRecursively = true;
 									result = hostTable.Update();
@@ -2078,7 +2078,7 @@ namespace Welririx.MetaData.MetaDataWizards
 										if (CompList.GetByID(ColumnCompId) != null)
 											CompList.RemoveByID(ColumnCompId);
 
-										AddComponent((IComponent)customObjected[0], ColumnCompId);
+										AddComponent((IComponent)addedColumns[0], ColumnCompId);
 									}
 
 								}

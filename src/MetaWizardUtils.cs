@@ -193,13 +193,13 @@ namespace Welririx.MetaData.MetaDataWizards
 				result = GenerateRelatedProductFamilies(currentUser, sProdFamilyName, false, out sMessage, out sRelatedProductFamilies, ref oAllPFs);
 				if (result.IsSuccess || result.IsNoDataFound)
 				{
-					GetPendingProductFamiliies(table, ref oAllPFs);								
+					GetPendingProductFamilies(table, ref oAllPFs);								
 				}								
 			}						
 			return result;
 		}
 
-		private static void GetPendingProductFamiliies(ITable table, ref ArrayList oAllPFs)
+		private static void GetPendingProductFamilies(ITable table, ref ArrayList oAllPFs)
 		{			
 			foreach(IConstraint constraint in table.Constraints)
 			{			

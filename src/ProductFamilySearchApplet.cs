@@ -41,11 +41,11 @@ namespace Welririx.MetaData.MetaDataWizards
 			return base.InitView(true,true); 
 		}
 
-		public Result InitView(bool bShowWelririx)
+		public Result InitView(bool bShowAllOwners)
 		{
 			// Passing false leaves any earlier saved value in place rather than resetting it to
 			// false.
-			if(bShowWelririx)
+			if(bShowAllOwners)
 				bShowAll = true;
 			return base.InitView(true,true); 
 		}

@@ -192,14 +192,14 @@ namespace Welririx.MetaData.MetaDataWizards
 		public Result OnDeleteColumnClick()
 		{
 			Result oResult = Result.Success;
-			GridState gri = this.GetControlValue("gColumns") as GridState;
-			if ( gri != null )
+			GridState gridState = this.GetControlValue("gColumns") as GridState;
+			if ( gridState != null )
 			{
-				if ( gri.DeletedKeys.Count > 0 )
+				if ( gridState.DeletedKeys.Count > 0 )
 				{
 					// Only the first deleted key is handled, so one delete click removes at most
 					// one column.
-					int key = int.Parse(gri.DeletedKeys[0].ToString());
+					int key = int.Parse(gridState.DeletedKeys[0].ToString());
 					oResult = DeleteColumn(key);
 				}
 			}
