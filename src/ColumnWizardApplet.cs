@@ -1528,53 +1528,48 @@ namespace Welririx.MetaData.MetaDataWizards
 								break;
 							case SqlDatabaseType.Currency:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Currency);
-								lbl.Text = "A datatype of <b>Currency</b> is used to represent monetary or currency values.";
+								lbl.Text = DataTypeDescriptions.CurrencyDescription;
 								break;
 							case SqlDatabaseType.Decimal:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDecimal.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Numeric);
-								lbl.Text = "A datatype of <b>Decimal</b> is primarly used to represent numeric values in Oracle databases.";
+								lbl.Text = DataTypeDescriptions.DecimalDescription;
 								break;
 							case SqlDatabaseType.Float8:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Numeric);
-								lbl.Text = "A datatype of <b>Float</b> is used to represent SQL-92 standard floating point type data.";
+								lbl.Text = DataTypeDescriptions.Float8Description;
 								break;
 							case SqlDatabaseType.Integer:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Integer);
-								lbl.Text = "A datatype of <b>Integer</b> is used to represent whole numbers that contain no decimal values or fractions.";
+								lbl.Text = DataTypeDescriptions.IntegerDescription;
 								break;
 							case SqlDatabaseType.Long:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Integer);
-								lbl.Text = "A datatype of <b>Long</b> is used to represent whole numbers that contain no decimal values or fractions.";
+								lbl.Text = DataTypeDescriptions.LongDescription;
 								break;
 							case SqlDatabaseType.LongVarBin:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.None);
-								lbl.Text = "A datatype of <b>LongVarChar</b> is used to represent a large string value stored in a binary format.";
+								lbl.Text = DataTypeDescriptions.LongVarCharDescription;
 								break;
 							case SqlDatabaseType.LongVarCharSrch:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.None);
-								lbl.Text = "A datatype of <b>LongVarCharSrch</b> is used to represent a large string value stored in a binary format.  If this type is chosen an additional column will be " + 
-									"created of type VarChar.  This column will hold the first 500 characters of the binary column and can be used for search fields.";
+								lbl.Text = DataTypeDescriptions.LongVarCharSrchDescription;
 								break;
 							case SqlDatabaseType.VarChar:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoVarChar.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.None);
-								lbl.Text = "A datatype of <b>Varchar</b> is used to represent character and numerical data.  " +
-									"In SqlServer the maximum size for this field is 8,000 characters.  If larger storage " +
-									"is needed the LongVarChar type should be used. ";
+								lbl.Text = DataTypeDescriptions.VarcharDescription;
 
 								break;
 							case SqlDatabaseType.Short:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Integer);
-								lbl.Text = "A datatype of <b>Short</b> is used to represent a small integer value.";
+								lbl.Text = DataTypeDescriptions.ShortDescription;
 								break;
 							case SqlDatabaseType.Timestamp:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoDefault.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.Time, true);
-								lbl.Text = "A datatype of <b>Timestamp</b> is used to represent a standard date and time.";
+								lbl.Text = DataTypeDescriptions.TimestampDescription;
 								break;
 							case SqlDatabaseType.VarCharSrch:
 								result = SwapExtraInfo(pageLoc, "DataTypeInfoVarChar.ascx", Welririx.UI.Web.Controls.EditBox.TextFormats.None);
-								lbl.Text = "A datatype of <b>Varchar</b> is used to represent character and numerical data.  " +
-									"In SqlServer the maximum size for this field is 8,000 characters.  If larger storage " +
-									"is needed the LongVarChar type should be used. ";
+								lbl.Text = DataTypeDescriptions.VarcharDescription;
 
 								break;
 						}
